@@ -25,7 +25,7 @@ namespace TrainMobileID
             base.OnCreate(savedInstanceState);
             ActionBar.Title = Common.getAppName(this);
             ActionBar.SetDisplayHomeAsUpEnabled(true);
-            SetContentView(Resource.Layout.AssociationLayout);
+            SetContentView(Resource.Layout.activity_association);
             m_txtMoniker = FindViewById<EditText>(Resource.Id.txtMoniker);
             m_txtDescription = FindViewById<EditText>(Resource.Id.txtDescription);
             m_chkCapturePhoto =  FindViewById<CheckBox>(Resource.Id.chkCapturePhoto);

@@ -44,6 +44,15 @@ namespace TrainMobileID
         public static IBScan m_ibScan;
 
         /// <summary>
+        /// Finger numbers as getFingerLabel numbers them.
+        /// </summary>
+        public enum Finger
+        {
+            Index_right = 2,
+            Index_left = 7
+        }
+
+        /// <summary>
         /// Fills sDataPrompts and sDataVals with one canned response chosen by
         /// iTrainingHitToReturn: 2 gives a local record with no wants, 3 a local record with wants,
         /// and 1 a rap-sheet style response. 0 gives the local record when iHitId is 1 and the

@@ -23,7 +23,7 @@ namespace TrainMobileID
             this.ActionBar.Title = Common.getAppName(this);
             this.ActionBar.SetDisplayHomeAsUpEnabled(true);
             // Create our view from the resource
-            SetContentView(Resource.Layout.m_lay_deviceinfoactivity);
+            SetContentView(Resource.Layout.activity_device_info);
             int iErr = 0;
             m_oAppPreferences = new AppPreferences(this);
             // Populate fields
@@ -42,39 +42,39 @@ namespace TrainMobileID
         {
             try
             {
-                Common.setText(this, Resource.Id.m_txtMachine, m_oAppPreferences.getMachine()); // Might not have permissions
+                Common.setText(this, Resource.Id.txtPhoneMachineName, m_oAppPreferences.getMachine()); // Might not have permissions
             }
             catch (System.Exception)
             { }
             // Strings from telephone permission required
             try
             {
-                Common.setText(this, Resource.Id.m_txtImei, Common.getTelephonyDeviceId(this));
+                Common.setText(this, Resource.Id.txtPhoneSerialNumber, Common.getTelephonyDeviceId(this));
             }
             catch (System.Exception)
             { }
             try
             {
-                Common.setText(this, Resource.Id.m_txtIccid, Common.getTelephonySimSerialNumber(this));
+                Common.setText(this, Resource.Id.txtPhoneSIM, Common.getTelephonySimSerialNumber(this));
             }
             catch (System.Exception)
             { }
             // General
             try
             {
-                Common.setText(this, Resource.Id.m_txtMacAddress, m_oAppPreferences.getDeviceId());
+                Common.setText(this, Resource.Id.txtScannerSerialNumber, m_oAppPreferences.getDeviceId());
             }
             catch (System.Exception)
             { }
             try
             {
-                Common.setText(this, Resource.Id.m_txtScannerSDK, m_oAppPreferences.getScannerSDK());
+                Common.setText(this, Resource.Id.txtScannerSDK, m_oAppPreferences.getScannerSDK());
             }
             catch (System.Exception)
             { }
             try
             {
-                Common.setText(this, Resource.Id.m_txtAppVersion, Constants.m_sMUAppName
+                Common.setText(this, Resource.Id.txtDeviceInfoAppVersion, Constants.m_sMUAppName
                     + " v" + this.PackageManager.GetPackageInfo(this.PackageName, 0).VersionCode.ToString());
             }
             catch (System.Exception)
@@ -82,7 +82,7 @@ namespace TrainMobileID
             try
             {
                 // Specified by user
-                Common.setText(this, Resource.Id.m_txtURL, m_oAppPreferences.getURL());
+                Common.setText(this, Resource.Id.txtDeviceInfoURL, m_oAppPreferences.getURL());
             }
             catch (System.Exception)
             { }
@@ -90,9 +90,9 @@ namespace TrainMobileID
             // Setting actions for images
             try
             {
-                ((EditText)FindViewById(Resource.Id.m_txtImei)).Click += txtOnClick;
-                ((EditText)FindViewById(Resource.Id.m_txtIccid)).Click += txtOnClick;
-                ((EditText)FindViewById(Resource.Id.m_txtMacAddress)).Click += txtOnClick;
+                ((EditText)FindViewById(Resource.Id.txtPhoneSerialNumber)).Click += txtOnClick;
+                ((EditText)FindViewById(Resource.Id.txtPhoneSIM)).Click += txtOnClick;
+                ((EditText)FindViewById(Resource.Id.txtScannerSerialNumber)).Click += txtOnClick;
 
             }
             catch (System.Exception ex)

@@ -16,12 +16,12 @@ namespace TrainMobileID
             this.ActionBar.Title = Common.getAppName(this);
             this.ActionBar.SetDisplayHomeAsUpEnabled(true);
             // Create our view from the resource
-            SetContentView(Resource.Layout.m_lay_displayimageactivity);
+            SetContentView(Resource.Layout.activity_display_image);
             string sName = this.Intent.GetStringExtra("Name");
             this.ActionBar.Subtitle = sName;
             // Bitmap image
             byte[] bytes = this.Intent.GetByteArrayExtra("Image");
-            ImageView imageView = (ImageView)FindViewById(Resource.Id.m_imDisplay); ;
+            ImageView imageView = (ImageView)FindViewById(Resource.Id.imgImage); ;
 
             Bitmap bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
             imageView.SetImageBitmap(bitmap);

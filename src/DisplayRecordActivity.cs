@@ -63,24 +63,24 @@ namespace TrainMobileID
             ActionBar.Title = Common.getAppName(this);
             ActionBar.SetDisplayHomeAsUpEnabled(true);
 	            
-            SetContentView(Resource.Layout.activity_record);
+            SetContentView(Resource.Layout.activity_display_record);
 
             m_sURL                      = Intent.GetStringExtra("URL");
             m_bNoCJISData               = Intent.GetBooleanExtra("No CJIS Data", false);
             m_oTransaction              = JsonConvert.DeserializeObject<Transaction>(Intent.GetStringExtra("Transaction"));
             m_bImageDone                = false;
             m_imgAssociationPhoto       = FindViewById<ImageView>(Resource.Id.imgAssociationPhoto);
-            m_imgHitPhoto               = FindViewById<ImageView>(Resource.Id.imgance);
+            m_imgHitPhoto               = FindViewById<ImageView>(Resource.Id.imgHitPhoto);
             m_txtHitCount               = FindViewById<TextView>(Resource.Id.txtHitCount);
             m_txtName                   = FindViewById<TextView>(Resource.Id.txtName);
             m_txtAssociationNameGiven   = FindViewById<TextView>(Resource.Id.txtAssociationNameGiven);
-            m_txtAssociationDescription = FindViewById<TextView>(Resource.Id.txtAssociationDescription);
+            m_txtAssociationDescription = FindViewById<TextView>(Resource.Id.txtAssociationNameDescription);
             m_txtDatePrinted            = FindViewById<TextView>(Resource.Id.txtDatePrinted);
-            m_pbProgressBar             = FindViewById<ProgressBar>(Resource.Id.progress_bar);
-            m_imgPrev                   = FindViewById<ImageView>(Resource.Id.btnPrev);
-            m_imgNext                   = FindViewById<ImageView>(Resource.Id.btnNext);
-            m_svScrollView              = FindViewById<ScrollView>(Resource.Id.scroll_view);
-            m_llDataControl             = FindViewById<LinearLayout>(Resource.Id.lstDataTable);
+            m_pbProgressBar             = FindViewById<ProgressBar>(Resource.Id.pbProgressBar);
+            m_imgPrev                   = FindViewById<ImageView>(Resource.Id.imgPrev);
+            m_imgNext                   = FindViewById<ImageView>(Resource.Id.imgNext);
+            m_svScrollView              = FindViewById<ScrollView>(Resource.Id.svScrollView);
+            m_llDataControl             = FindViewById<LinearLayout>(Resource.Id.llDataControl);
 
 			Common.setText(this, m_txtName, "");
 
@@ -137,7 +137,7 @@ namespace TrainMobileID
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            MenuInflater.Inflate(Resource.Menu.main, menu);
+            MenuInflater.Inflate(Resource.Menu.menu_display_record, menu);
 
             return true;
 		}
@@ -154,13 +154,13 @@ namespace TrainMobileID
                     
                     return true;
                 	
-                case Resource.Id.menu_view:
+                case Resource.Id.action_viewprints:
                     i = new Intent(this, typeof(ViewPrintsActivity));
                     i.PutExtra("Transaction", JsonConvert.SerializeObject(m_oTransaction));
                     StartActivity(i);
                     return true;
 
-                case Resource.Id.menu_associateTime:
+                case Resource.Id.action_recordinfo:
                     string timeStr = "";
                     long secs;
 					long mins;
@@ -265,7 +265,7 @@ namespace TrainMobileID
 
                     return true;
 
-                case Resource.Id.menu_refresh:
+                case Resource.Id.action_refresh:
 
 					m_bFirst = true;
 
@@ -443,7 +443,7 @@ namespace TrainMobileID
 
             if(bHaveImage == false)
             {
-                m_imgHitPhoto.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.face));
+                m_imgHitPhoto.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.defaultphoto));
             }
 
             if (m_bNoCJISData == false)
@@ -461,21 +461,21 @@ namespace TrainMobileID
 						layout.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 						layout.Orientation = Android.Widget.Orientation.Horizontal;
 
-						layout.SetTag(Resource.String.tagTitle, sDataPrompt);  // Use tag to avoid subclassing
-						layout.SetTag(Resource.String.tagTextBlob, sDataVal);
+						layout.SetTag(Resource.String.TAG_TITLE, sDataPrompt);  // Use tag to avoid subclassing
+						layout.SetTag(Resource.String.TAG_TEXTBLOB, sDataVal);
 						layout.Clickable = true;
 
 						TextView tv = new TextView(this);
 						Common.setText(this, tv, sDataPrompt);
 						tv.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-						tv.SetBackgroundColor(Resources.GetColor(Resource.Color.rowTitleBackground));
+						tv.SetBackgroundColor(Resources.GetColor(Resource.Color.dataheadercolor));
 						tv.SetPadding(20, 0, 20, 5);
 						tv.TextSize = 20;
 
 						TextView tvClicker = new TextView(this);
 						Common.setText(this, tvClicker, ">");
 						tvClicker.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-						tvClicker.SetBackgroundColor(Resources.GetColor(Resource.Color.rowTitleBackground));
+						tvClicker.SetBackgroundColor(Resources.GetColor(Resource.Color.dataheadercolor));
 						tvClicker.SetPadding(20, 0, 20, 5);
 						tvClicker.TextSize = 20;
 						tvClicker.Gravity = Android.Views.GravityFlags.Right;
@@ -484,8 +484,8 @@ namespace TrainMobileID
                             LinearLayout thisLayout = s as LinearLayout;
 
                             Intent intent = new Intent(this, typeof(TextBlobActivity));
-                            intent.PutExtra("Title", (string)thisLayout.GetTag(Resource.String.tagTitle));
-                            intent.PutExtra("TextBlob", (string)thisLayout.GetTag(Resource.String.tagTextBlob));
+                            intent.PutExtra("Title", (string)thisLayout.GetTag(Resource.String.TAG_TITLE));
+                            intent.PutExtra("TextBlob", (string)thisLayout.GetTag(Resource.String.TAG_TEXTBLOB));
                             StartActivity(intent);
                         };
 
@@ -545,24 +545,24 @@ namespace TrainMobileID
 								    || (sDataVal.Equals("HIT", StringComparison.InvariantCultureIgnoreCase) == true)
 								)
 								{
-									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.FBI_GreenLight));
+									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.risclightgreen));
 								}
 								if ((sDataVal.Equals("NOT IDENTIFIED", StringComparison.InvariantCultureIgnoreCase) == true)
 								    || (sDataVal.Equals("NO HIT", StringComparison.InvariantCultureIgnoreCase) == true)
 								)
 								{
-									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.FBI_RedLight));
+									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.risclightred));
 								}
 								if ((sDataVal.Equals("AMBIGUOUS", StringComparison.InvariantCultureIgnoreCase) == true)
 								    || (sDataVal.Equals("POSSIBLE", StringComparison.InvariantCultureIgnoreCase) == true)
 								)
 								{
-									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.FBI_YellowLight));
+									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.risclightyellow));
 								}
 								if ((sDataVal.Equals("TIMEOUT", StringComparison.InvariantCultureIgnoreCase) == true)
 								)
 								{
-									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.FBI_YellowLight));
+									tvData.SetBackgroundColor(Resources.GetColor(Resource.Color.risclightyellow));
 								}
 
 							}
@@ -578,7 +578,7 @@ namespace TrainMobileID
 		{
 			View line = new View(this);
 			line.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, 4);
-			line.SetBackgroundColor(Resources.GetColor (Resource.Color.FBI_Rosered));
+			line.SetBackgroundColor(Resources.GetColor (Resource.Color.lineseparatorcolor));
 			llLayout.AddView (line);
 		}
 

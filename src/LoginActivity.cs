@@ -83,8 +83,8 @@ namespace TrainMobileID
             m_sFP1FileNameBMP = new Java.IO.File(m_oFilesDir, "fp1.bmp").AbsolutePath;
             m_sFP1FileNameWSQ = new Java.IO.File(m_oFilesDir, "fp1.wsq").AbsolutePath;
 
-            m_txtUsername = FindViewById<EditText> (Resource.Id.username);
-			m_txtPassword = FindViewById<EditText> (Resource.Id.password);
+            m_txtUsername = FindViewById<EditText> (Resource.Id.txtUsername);
+			m_txtPassword = FindViewById<EditText> (Resource.Id.txtPassword);
 			m_txtPassword.EditorAction += HandleEditorAction;
 
 			m_btnSignIn = FindViewById<Button> (Resource.Id.btnSignIn);
@@ -146,12 +146,12 @@ namespace TrainMobileID
 					btnCancel_Click (null);
 					return true;
 
-				case Resource.Id.action_device_info:
+				case Resource.Id.action_deviceinfo:
                     csIntent = new Intent(this, typeof(DeviceInfoActivity));
                     StartActivity(csIntent);
 					return true;
 
-				case Resource.Id.action_capturefp_ibscan:
+				case Resource.Id.action_testscanner:
                     csIntent = new Intent(this, typeof(ScannerCaptureIBActivity));
                     csIntent.PutExtra("URL", m_sURL);
                     csIntent.PutExtra("AllowedFingers", "RI,LI");

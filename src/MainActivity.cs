@@ -155,7 +155,7 @@ namespace TrainMobileID
                 ActionBar.Title = Common.getAppName(this);
             }
             
-            SetContentView(Resource.Layout.CustomMainView);
+            SetContentView(Resource.Layout.Main);
 
             if (!m_bInited)
             {
@@ -191,7 +191,7 @@ namespace TrainMobileID
                 m_lvTransactions = this.ListView;
                 m_oLayoutColHeaders = FindViewById<LinearLayout>(Resource.Id.layoutColHeader);
                 m_txtStatusMessage = FindViewById<TextView>(Resource.Id.txtStatusMessage);
-                m_oProgressBar = FindViewById<ProgressBar>(Resource.Id.progressBar);
+                m_oProgressBar = FindViewById<ProgressBar>(Resource.Id.pbProgress);
                 m_btnCaptureOne = FindViewById<Button>(Resource.Id.btnCaptureOne);
 
                 m_txtStatusMessage.Touch += txtStatusMessageOnTouch;
@@ -326,10 +326,10 @@ namespace TrainMobileID
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
             
-            MenuInflater.Inflate(Resource.Menu.menu, menu);
+            MenuInflater.Inflate(Resource.Menu.menu_main, menu);
 
-            menu.FindItem(Resource.Id.action_password).SetVisible(false);
-            menu.FindItem(Resource.Id.mnuRFP).SetVisible(false);
+            menu.FindItem(Resource.Id.action_changepassword).SetVisible(false);
+            menu.FindItem(Resource.Id.action_rfp).SetVisible(false);
 
             return true;
         }
@@ -338,9 +338,9 @@ namespace TrainMobileID
         {
             base.OnPrepareOptionsMenu(menu);
 
-            menu.FindItem(Resource.Id.action_capture_association).SetChecked(m_oAppPreferences.getCaptureAssociation());
-            menu.FindItem(Resource.Id.action_response_beep).SetChecked(m_oAppPreferences.getResponseBeep());
-            menu.FindItem(Resource.Id.action_response_vibrate).SetChecked(m_oAppPreferences.getResponseVibrate());
+            menu.FindItem(Resource.Id.action_captureassociation).SetChecked(m_oAppPreferences.getCaptureAssociation());
+            menu.FindItem(Resource.Id.action_responsebeep).SetChecked(m_oAppPreferences.getResponseBeep());
+            menu.FindItem(Resource.Id.action_responsevibrate).SetChecked(m_oAppPreferences.getResponseVibrate());
 
             return true;
         }
@@ -355,9 +355,9 @@ namespace TrainMobileID
             oTransaction = m_oTransactions[info.Position];
             
             MenuInflater inflater = this.MenuInflater;
-            inflater.Inflate(Resource.Menu.RecordMenu, menu);
+            inflater.Inflate(Resource.Menu.menu_maincontext, menu);
 
-            menu.FindItem(Resource.Id.mnuContext_item_5).SetVisible(m_bReviewStatus);
+            menu.FindItem(Resource.Id.action_review).SetVisible(m_bReviewStatus);
 
             if (!string.IsNullOrEmpty(oTransaction.getName()))
             {
@@ -378,7 +378,7 @@ namespace TrainMobileID
             oTransaction = m_oTransactions[info.Position];
             switch (item.ItemId)
             {
-                case Resource.Id.mnuContext_item_4:
+                case Resource.Id.action_viewerrmsgs:
                     if (oTransaction.getError())
                     {
                         Common.makeAlert(this, Common.getAppName(this), "Error (*): " + oTransaction.getErrorMsg());
@@ -388,7 +388,7 @@ namespace TrainMobileID
                         Common.makeAlert(this, Common.getAppName(this), "Error (**): " + oTransaction.getAllErrorStr());
                     }
                     return true;
-                case Resource.Id.mnuContext_item_1:
+                case Resource.Id.action_timinginfo:
                     String sTimeMessage = "Captured: " + oTransaction.getDTCaptured().ToString("M/d HH:mm");
                     if (oTransaction.getDTSendStart() != new DateTime(0))
                     {
@@ -487,19 +487,19 @@ namespace TrainMobileID
                     }
                     Common.makeAlert(this, Common.getAppName(this), sTimeMessage);
                     return true;
-                case Resource.Id.mnuContext_item_2:
+                case Resource.Id.action_viewprints:
                     Intent intent = new Intent(this, typeof(ViewPrintsActivity));
                     intent.PutExtra("Transaction", JsonConvert.SerializeObject(oTransaction));
                     StartActivity(intent);
                     return true;
-                case Resource.Id.mnuContext_item_3:     
+                case Resource.Id.action_resubmit:     
                     oTransaction.setSent(false);
                     oTransaction.setError(false);
                     oTransaction.setNumResultTypes(m_iNumResultTypes);
                     oTransaction.setResponseComplete(false);
                     TransactionUpdate(oTransaction);
                     return true;
-                case Resource.Id.mnuContext_item_5:     // Review
+                case Resource.Id.action_review:     // Review
 
                     // Check for Reviewing
                     if (!oTransaction.getSent())
@@ -550,11 +550,11 @@ namespace TrainMobileID
             var menuId = item.ItemId;
             switch (item.ItemId)
             {
-                case Resource.Id.action_device_info:
+                case Resource.Id.action_deviceinfo:
                     intent = new Intent(this, typeof(DeviceInfoActivity));
                     StartActivity(intent);
                     return true;
-                case Resource.Id.mnuContext_item_capture:
+                case Resource.Id.action_testscanner:
                     intent = new Intent(this, typeof(ScannerCaptureIBActivity));
                     intent.PutExtra("URL", m_sURL);
                     intent.PutExtra("AllowedFingers", "RI,LI");
@@ -563,10 +563,10 @@ namespace TrainMobileID
                     intent.PutExtra("Finger", ((int)Common.Finger.Index_right).ToString());
                     StartActivity(intent);
                     return true;
-                case Resource.Id.action_password:
+                case Resource.Id.action_changepassword:
                     Common.makeAlert(this, Common.getAppName(this), "Password not supported in training mode.");
                     return true;
-                case Resource.Id.mnuRetention:
+                case Resource.Id.action_transactionretention:
                     if (!m_bInited)
                     {
                         Common.makeAlert(this, Common.getAppName(this), "User not currently logged in.");
@@ -576,21 +576,21 @@ namespace TrainMobileID
                     intent.PutExtra("Retention", m_oAppPreferences.getRetention());
                     this.StartActivityForResult(intent, ACTIVITYRETENTION);
                     return true;
-                case Resource.Id.mnuRFP:   // Reason Fingerprinted ... (RFP)
+                case Resource.Id.action_rfp:   // Reason Fingerprinted ... (RFP)
                     Common.makeAlert(this, Common.getAppName(this), "RFP not supported in training mode.");
                     return true;
-                case Resource.Id.mnuCheckURL:
+                case Resource.Id.action_checkurl:
                     Common.makeAlert(this, Common.getAppName(this), "Check URL not supported in training mode.");
                     return true;
-                case Resource.Id.action_capture_association:
+                case Resource.Id.action_captureassociation:
                     m_oAppPreferences.putCaptureAssociation(!m_oAppPreferences.getCaptureAssociation());
                     item.SetChecked(m_oAppPreferences.getCaptureAssociation());
                     return true;
-                case Resource.Id.action_response_beep:
+                case Resource.Id.action_responsebeep:
                     m_oAppPreferences.putResponseBeep(!m_oAppPreferences.getResponseBeep());
                     item.SetChecked(m_oAppPreferences.getResponseBeep());
                     return true;
-                case Resource.Id.action_response_vibrate:
+                case Resource.Id.action_responsevibrate:
                     m_oAppPreferences.putResponseVibrate(!m_oAppPreferences.getResponseVibrate());
                     item.SetChecked(m_oAppPreferences.getResponseVibrate());
                     return true;     
@@ -1069,6 +1069,7 @@ namespace TrainMobileID
 
             m_bListChanged = true;
 
+            iReturn = m_oDataSrc.Update(oTransaction);
             if (iReturn != 0)
             {
                 m_sLastError = "Error updating transaction: " + m_oDataSrc.getLastError();
@@ -1556,7 +1557,7 @@ namespace TrainMobileID
                     }
 
                     // this contains the original transaction with the changed object info
-                    Transaction oTransactionReview = (Transaction)data.GetSerializableExtra("Transaction");
+                    Transaction oTransactionReview = JsonConvert.DeserializeObject<Transaction>(data.GetStringExtra("Transaction"));
 
                     // update the current data so we are displaying the right thing
                     m_oTransactionReview.setReviewStatusVal(oTransactionReview.getReviewStatusVal());
@@ -1953,6 +1954,13 @@ namespace TrainMobileID
                         return iReturn;
                     }
 
+                    iReturn = m_oActivity.m_oDataSrc.RetrieveAll(m_oActivity.m_oTransactions);
+                    if (iReturn != 0)
+                    {
+                        m_oActivity.m_sLastError = "Error reading local db: " + m_oActivity.m_oDataSrc.getLastError();
+                        return iReturn;
+                    }
+
                     // cull the transaction list based upon retention settings since we may have new ones with the screen init
                     iReturn = m_oActivity.applyTransactionRetention();
                     if (iReturn != 0)
@@ -1971,7 +1979,13 @@ namespace TrainMobileID
                         
             private int doInitServerSettingsFile()
             {
-                return 0;
+                // training mode has no server: the settings file it would deliver is read from the files folder
+                Java.IO.File oSettingsFile = new Java.IO.File(m_oActivity.FilesDir, "settings.txt");
+                if (!oSettingsFile.Exists())
+                {
+                    return 0;
+                }
+                return parseSettingsFile(oSettingsFile.AbsolutePath);
             }
 
             private int parseSettingsFile(string sFileName)

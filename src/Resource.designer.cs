@@ -81,6 +81,9 @@ namespace TrainMobileID
 
 			// aapt resource value: 0x7f04000f
 			public const int trainingappblue = 2130968591;
+
+			// aapt resource value: 0x7f040010
+			public const int FBI_Lightblue = 2130968592;
 			
 			static Color()
 			{

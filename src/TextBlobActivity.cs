@@ -45,7 +45,7 @@ namespace TrainMobileID {
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            MenuInflater.Inflate(Resource.Menu.text_blob_menu, menu);
+            MenuInflater.Inflate(Resource.Menu.menu_text_blob, menu);
             return true;
         }
 
@@ -62,7 +62,7 @@ namespace TrainMobileID {
                 case Android.Resource.Id.Home:
                     Finish();
                     return true;
-                case Resource.Id.action_decrease_text_size:
+                case Resource.Id.action_font_smaller:
                     // Decrease applies only while the size is above 1, so it cannot step from 1
                     // down to 0; the click is still reported as handled.
                     if (fSize > 1) {
@@ -71,7 +71,7 @@ namespace TrainMobileID {
                         m_oAppPreferences.putTextBlobSize(fSize);
                     }
                     return true;
-                case Resource.Id.action_increase_text_size:
+                case Resource.Id.action_font_larger:
                     // Increase has no upper bound, and each step is saved at once.
                     fSize++;
                     m_txtTextBlob.TextSize = fSize;

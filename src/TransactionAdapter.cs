@@ -82,14 +82,14 @@ namespace TrainMobileID
             {
                 inflater = (LayoutInflater)m_oContext.GetSystemService(Context.LayoutInflaterService);
                 // Second one is for our layout, first is the def file for our row.
-                oViewRow = inflater.Inflate(Resource.Layout.main_lv_row, parent, false);
+                oViewRow = inflater.Inflate(Resource.Layout.list_item_mobileid, parent, false);
             }
             else
             {
                 oViewRow = convertView;
             }
 
-            oRow = (LinearLayout)oViewRow.FindViewById(Resource.Id.main_lv_row1);
+            oRow = (LinearLayout)oViewRow.FindViewById(Resource.Id.layoutRow);
             oRow.RemoveAllViews();
             oRow.Invalidate();
 
@@ -143,7 +143,7 @@ namespace TrainMobileID
                     {
                         oTVResultType.SetText(transaction.getStringForStatus(Transaction.TransactionStatus.NoHit), TextView.BufferType.Normal);
                         if (bIsRISC)
-                            oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.Beige));
+                            oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.riscgreen));
                     }
                     else if (transaction.getNewHit() == true)
                     {
@@ -151,13 +151,13 @@ namespace TrainMobileID
                         {
                             oTVResultType.SetText(" ! " + transaction.getStringForStatus(Transaction.TransactionStatus.PossibleHit), TextView.BufferType.Normal);
                             if (bIsRISC)
-                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.LightYellow));
+                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.riscyellow));
                         }
                         else
                         {
                             oTVResultType.SetText(" ! " + transaction.getStringForStatus(Transaction.TransactionStatus.Hit), TextView.BufferType.Normal);
                             if (bIsRISC)
-                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.OrangeRed));
+                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.riscred));
                         }
                     }
                     else
@@ -166,13 +166,13 @@ namespace TrainMobileID
                         {
                             oTVResultType.SetText(transaction.getStringForStatus(Transaction.TransactionStatus.PossibleHit), TextView.BufferType.Normal);
                             if (bIsRISC)
-                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.LightYellow));
+                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.riscyellow));
                         }
                         else
                         {
                             oTVResultType.SetText(transaction.getStringForStatus(Transaction.TransactionStatus.Hit), TextView.BufferType.Normal);
                             if (bIsRISC)
-                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.OrangeRed));
+                                oTVResultType.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.riscred));
                         }
                     }
                 }
@@ -249,7 +249,7 @@ namespace TrainMobileID
 
             // Set background color of row once we achieve dependent color table.
             if ((position % 2) == 1)
-                oViewRow.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.lightgrey));
+                oViewRow.SetBackgroundColor(parent.Resources.GetColor(Resource.Color.lightergray));
             else
                 oViewRow.SetBackgroundColor(Color.White);
 

@@ -24,7 +24,7 @@ namespace TrainMobileID
 			this.ActionBar.SetDisplayHomeAsUpEnabled(true);
 
 			// Set our view from the "ViewPrints" layout resource
-			SetContentView(Resource.Layout.ViewPrints);
+			SetContentView(Resource.Layout.activity_view_prints);
 
 			m_oTransaction = JsonConvert.DeserializeObject<Transaction>(this.Intent.GetStringExtra("Transaction"));
 

@@ -22,6 +22,7 @@ namespace Java.Lang
 
         public static implicit operator Object(string s) { return s == null ? null : new Object(s); }
         public static explicit operator string(Object o) { return o?.m_oValue as string ?? o?.ToString(); }
+        public static explicit operator int(Object o) { return Convert.ToInt32(o.m_oValue); }
 
         public override string ToString() { return m_oValue != null ? m_oValue.ToString() : base.ToString(); }
         public override bool Equals(object o)
