@@ -240,7 +240,7 @@ namespace TrainMobileID
                 {
                     if (i > 0)
                         sResultTypeErrorStr += STRVALUESEPARATOR;
-                    sResultTypeErrorStr += oTransaction.getResultTypeErrorStr()[i].ToString();
+                    sResultTypeErrorStr += oTransaction.getResultTypeErrorStr()[i];
                 }
                 if (sResultTypeErrorStr.Equals("") == true)
                     sResultTypeErrorStr = "";
