@@ -21,7 +21,8 @@ static class Program
         UiThread.Attach();
         Assembly oApp = typeof(TrainMobileID.Resource).Assembly;
         Type tLauncher = oApp.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-        UiThread.Post(() => Activity.Launch(new Intent(Application.Context, tLauncher), null, -1));
+        Activity.Launch(new Intent(Application.Context, tLauncher), null, -1);
+        Print();
         UiThread.Pump(s_tsSettle);
         Print();
         string sLine;
