@@ -79,8 +79,8 @@ namespace Android.Views
         public int PaddingLeft { get; private set; }
         public void SetPadding(int l, int t, int r, int b) { PaddingLeft = l; }
         public bool RequestFocus() { IsFocused = true; return true; }
-        /// <summary>Asks for a redraw; the host draws the screen after each command anyway.</summary>
-        public void Invalidate() { Window?.RunOnUiThread(() => { }); }
+        /// <summary>Asks for a redraw: the host draws the whole screen after each command, so there is nothing to mark.</summary>
+        public void Invalidate() { }
 
         public virtual View FindViewById(int iId) { return Id == iId ? this : null; }
         public T FindViewById<T>(int iId) where T : View { return (T)FindViewById(iId); }
