@@ -202,6 +202,7 @@ namespace Android.Widget
             for (int i = 0; i < m_oAdapter.Count; i++)
             {
                 View v = m_oAdapter.GetView(i, null, this);
+                if (v.LayoutParameters == null) v.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent); // as AbsListView gives its rows
                 AddView(v);
                 v.Left = 0;
                 v.Top = iTop;
