@@ -8,7 +8,7 @@ namespace TrainMobileID.Tests
     public class ScreenJobTests
     {
         static readonly string[] s_asLogin = { "type txtUsername train", "type txtPassword train", "click btnSignIn" };
-        static readonly string[] s_asCapture = { "click btnCaptureOne", "click btnCapture", "click btnCapture", "wait 3" };
+        static readonly string[] s_asCapture = { "click btnCaptureOne", "click btnCapture", "click btnCapture", "wait 4" };
 
         /// <summary>Log in, make n captures (each gets the next canned result), then the commands.</summary>
         static string[] Session(int iCaptures, params string[] asMore)
@@ -32,7 +32,7 @@ namespace TrainMobileID.Tests
             using var h = new HostSession();
             // captures 1 and 2 get the two-hit and FBI-only results; capture 3 (with association and photo) the image hit
             string s = h.Run(Session(2, "menu action_captureassociation", "click btnCaptureOne", "type txtMoniker Bob", "check chkCapturePhoto",
-                "click btnOK", "click btnCapture", "click btnCapture", "wait 3",
+                "click btnOK", "click btnCapture", "click btnCapture", "wait 4",
                 "item 0", "click imgHitPhoto", "up", "click imgAssociationPhoto", "up", "click txtName", "dialog OK",
                 "click text:Sex Offender", "up", "menu action_recordinfo", "dialog OK", "menu action_refresh", "menu action_viewprints", "up", "up",
                 "item 2", "click imgNext", "click imgPrev"));
