@@ -2446,6 +2446,7 @@ namespace TrainMobileID
                         1, 
                         ref saFields, 
                         ref saValues);
+                        iNumFields = saValues.Length;
 
                         if (!m_oActivity.m_bNoCJISData)
                         {
