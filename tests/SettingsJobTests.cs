@@ -75,6 +75,7 @@ namespace TrainMobileID.Tests
             Assert.Contains("scanner SN-TEST-1: captured", a[2]);
             Assert.Contains("== ScannerCaptureIBActivity", a[6]);
             Assert.Contains("scanner SN-TEST-1: captured", a[7]);
+            Assert.DoesNotContain("exception", a[7]);
             Assert.Contains("list ListView, 0 rows", a[8]);
             Assert.True(File.Exists(Path.Combine(h.FilesDir, "fp1.bmp")));
         }
