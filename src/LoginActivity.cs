@@ -402,6 +402,7 @@ namespace TrainMobileID
                     }
                     else
                     {
+                        m_oActivity.m_sLoginError = "Invalid username/password for training.";
                         return 1;
                     }
                 }
@@ -413,6 +414,7 @@ namespace TrainMobileID
                     }
                     else
                     {
+                        m_oActivity.m_sLoginError = "Invalid username/password for training.";
                         return 1;
                     }
 			    }
