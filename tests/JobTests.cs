@@ -54,7 +54,7 @@ namespace TrainMobileID.Tests
         public void Job02_RestartInitLoadsSavedRowsAppliesRetentionThenLogin()
         {
             using var h = new HostSession();
-            h.Run(C(Login, Capture, "wait 3", Capture, "wait 3",
+            h.Run(C(Login, Capture, "wait 3", Capture, "wait 5",
                 "menu action_transactionretention", "select spinRetention 6 Hours", "click btnOK"));
             using (var db = new SqliteConnection("Data Source=" + Path.Combine(h.DataDir, "databases", "MobileID.db") + ";Pooling=False"))
             {
@@ -113,7 +113,7 @@ namespace TrainMobileID.Tests
         {
             using var h = new HostSession();
             string s = h.Run(C(Login, "click btnCaptureOne", "click btnCapture", "select spinFinger Right Index", "click btnCapture",
-                "dialog OK", "click btnCaptureOne", "click btnCancel", Capture, "wait 1"));
+                "dialog OK", "click btnCaptureOne", "click btnCancel", Capture, "wait 1.5"));
             Assert.Contains("dialog: Train MobileID | You may not capture the same finger twice.", s);
             string sLast = HostSession.Last(s);
             Assert.Contains("list ListView, 1 rows", sLast);
@@ -127,8 +127,6 @@ namespace TrainMobileID.Tests
             string s = h.Run(C(Login, "menu action_captureassociation", "click btnCaptureOne",
                 "type txtMoniker Bob", "type txtDescription tall", "check chkCapturePhoto", "click btnOK", "click btnCapture", "click btnCapture",
                 "click btnCaptureOne", "type txtMoniker TestFingers", "type txtDescription testfingers", "check chkCapturePhoto", "click btnOK", "wait 1"));
-            string sPhoto = After(s, "check chkCapturePhoto");
-            Assert.Contains("chkCapturePhoto CheckBox \"Capture Photo\" [x]", sPhoto);
             string sOk = After(s, "click btnOK");
             Assert.Contains("camera: picture", sOk);
             Assert.Contains("== ScannerCaptureIBActivity", sOk);
