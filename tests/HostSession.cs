@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
 
 namespace TrainMobileID.Tests
 {
@@ -12,6 +14,29 @@ namespace TrainMobileID.Tests
         public string FilesDir => Path.Combine(DataDir, "files");
         public string Serial = "SN-TEST-1";
         public bool Camera = true;
+
+        public static readonly string[] Login = { "type txtUsername train", "type txtPassword train", "click btnSignIn" };
+        public static readonly string[] Capture = { "click btnCaptureOne", "click btnCapture", "click btnCapture" };
+
+        /// <summary>Commands from strings and string arrays, in order.</summary>
+        public static string[] Cmds(params object[] ao) => ao.SelectMany(o => o as string[] ?? new[] { (string)o }).ToArray();
+
+        /// <summary>Writes the settings file that the app reads at start-up.</summary>
+        public static void Settings(HostSession h, string sText)
+        {
+            Directory.CreateDirectory(h.FilesDir);
+            File.WriteAllText(Path.Combine(h.FilesDir, "settings.txt"), sText);
+        }
+
+        /// <summary>One value from the app's database.</summary>
+        public static long Sql(HostSession h, string sSql)
+        {
+            using var c = new SqliteConnection("Data Source=" + Path.Combine(h.DataDir, "databases", "MobileID.db") + ";Pooling=False");
+            c.Open();
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = sSql;
+            return (long)cmd.ExecuteScalar();
+        }
 
         public HostSession()
         {

@@ -3,18 +3,13 @@ using System.IO;
 using System.Linq;
 using Microsoft.Data.Sqlite;
 using Xunit;
+using static TrainMobileID.Tests.HostSession;
 
 namespace TrainMobileID.Tests
 {
     /// <summary>One short test a job (../shared/JOBS.md), typed into the host as a person would.</summary>
     public class JobTests
     {
-        static readonly string[] Login = { "type txtUsername train", "type txtPassword train", "click btnSignIn" };
-        static readonly string[] Capture = { "click btnCaptureOne", "click btnCapture", "click btnCapture" };
-
-        /// <summary>Commands from strings and string arrays, in order.</summary>
-        static string[] C(params object[] ao) => ao.SelectMany(o => o as string[] ?? new[] { (string)o }).ToArray();
-
         /// <summary>The screen printed after the first command sCmd (null: the screen before any command).</summary>
         static string After(string sOut, string sCmd)
         {
@@ -27,12 +22,6 @@ namespace TrainMobileID.Tests
         /// <summary>A list row's Local and FBI texts: Hit (new or seen) or No Hit.</summary>
         static string Row(int i, bool bLocal, bool bFbi) => "row " + i + ": " + H(bLocal) + " \\| " + H(bFbi) + " \\|";
         static string H(bool bHit) => bHit ? "(?: ! )?Hit" : "No Hit";
-
-        static void Settings(HostSession h, string s)
-        {
-            Directory.CreateDirectory(h.FilesDir);
-            File.WriteAllText(Path.Combine(h.FilesDir, "settings.txt"), s);
-        }
 
         [Fact]
         public void Job01_FirstStartStoresScannerSerialAsDeviceId_NoScannerCancels()
@@ -54,7 +43,7 @@ namespace TrainMobileID.Tests
         public void Job02_RestartInitLoadsSavedRowsAppliesRetentionThenLogin()
         {
             using var h = new HostSession();
-            h.Run(C(Login, Capture, "wait 3", Capture, "wait 5",
+            h.Run(Cmds(Login, Capture, "wait 3", Capture, "wait 5",
                 "menu action_transactionretention", "select spinRetention 6 Hours", "click btnOK"));
             using (var db = new SqliteConnection("Data Source=" + Path.Combine(h.DataDir, "databases", "MobileID.db") + ";Pooling=False"))
             {
@@ -112,7 +101,7 @@ namespace TrainMobileID.Tests
         public void Job04_CaptureAddsWaitingRow_SameFingerTwiceOrCancelAddsNone()
         {
             using var h = new HostSession();
-            string s = h.Run(C(Login, "click btnCaptureOne", "click btnCapture", "select spinFinger Right Index", "click btnCapture",
+            string s = h.Run(Cmds(Login, "click btnCaptureOne", "click btnCapture", "select spinFinger Right Index", "click btnCapture",
                 "dialog OK", "click btnCaptureOne", "click btnCancel", Capture, "wait 1.5"));
             Assert.Contains("dialog: Train MobileID | You may not capture the same finger twice.", s);
             string sLast = HostSession.Last(s);
@@ -124,7 +113,7 @@ namespace TrainMobileID.Tests
         public void Job05_AssociationPhotoThenScanner_TestFingersUseShippedPrints()
         {
             using var h = new HostSession();
-            string s = h.Run(C(Login, "menu action_captureassociation", "click btnCaptureOne",
+            string s = h.Run(Cmds(Login, "menu action_captureassociation", "click btnCaptureOne",
                 "type txtMoniker Bob", "type txtDescription tall", "check chkCapturePhoto", "click btnOK", "click btnCapture", "click btnCapture",
                 "click btnCaptureOne", "type txtMoniker TestFingers", "type txtDescription testfingers", "check chkCapturePhoto", "click btnOK", "wait 1"));
             string sOk = After(s, "click btnOK");
@@ -141,7 +130,7 @@ namespace TrainMobileID.Tests
         public void Job06_TimerSubmitsRowAndResultSignalsPerOptions()
         {
             using var h = new HostSession();
-            string s = h.Run(C(Login, "menu action_responsevibrate", Capture, "wait 6"));
+            string s = h.Run(Cmds(Login, "menu action_responsevibrate", Capture, "wait 6"));
             string sLast = HostSession.Last(s);
             Assert.Matches(Row(0, true, true), sLast);
             Assert.Contains("sound: notification", sLast);
@@ -153,10 +142,10 @@ namespace TrainMobileID.Tests
         {
             using var h = new HostSession();
             Settings(h, "RFP: ON\n");
-            string s = h.Run(C(Login, Capture, "wait 2", "item 0"));
+            string s = h.Run(Cmds(Login, Capture, "wait 2", "item 0"));
             Assert.Contains("dialog: Train MobileID | Record is sending.", HostSession.Last(s));
             File.Delete(Path.Combine(h.FilesDir, "settings.txt"));
-            s = h.Run(C(Login, "wait 5", "item 0"));
+            s = h.Run(Cmds(Login, "wait 5", "item 0"));
             Assert.Contains("== DisplayRecordActivity", HostSession.Last(s));
             Assert.Contains("txtHitCount TextView \"Hit 1 of 2\"", HostSession.Last(s));
         }
@@ -165,7 +154,7 @@ namespace TrainMobileID.Tests
         public void Job21_BackAsksExit_CancelStaysOkCloses()
         {
             using var h = new HostSession();
-            string s = h.Run(C(Login, "back", "dialog Cancel", "back", "dialog OK"));
+            string s = h.Run(Cmds(Login, "back", "dialog Cancel", "back", "dialog OK"));
             Assert.Contains("dialog: Exit Train MobileID? |  | [OK] [Cancel]", After(s, "back"));
             Assert.Contains("== MainActivity", After(s, "dialog Cancel"));
             Assert.DoesNotContain("dialog:", After(s, "dialog Cancel"));
@@ -177,7 +166,7 @@ namespace TrainMobileID.Tests
         public void Rule_TrainingResultsRotateThroughFiveAnswers()
         {
             using var h = new HostSession();
-            string s = h.Run(C(Login, Capture, "wait 3", Capture, "wait 3", Capture, "wait 3", Capture, "wait 3", Capture, "wait 3", Capture, "wait 5"));
+            string s = h.Run(Cmds(Login, Capture, "wait 3", Capture, "wait 3", Capture, "wait 3", Capture, "wait 3", Capture, "wait 3", Capture, "wait 5"));
             string sLast = HostSession.Last(s);
             bool[,] ab = { { true, true }, { false, false }, { true, false }, { true, false }, { false, true }, { true, true } };
             for (int i = 0; i < 6; i++) Assert.Matches(Row(i, ab[i, 0], ab[i, 1]), sLast);
@@ -188,8 +177,8 @@ namespace TrainMobileID.Tests
         public void Rule_RowsWithResultsSurviveRestart()
         {
             using var h = new HostSession();
-            h.Run(C(Login, Capture, "wait 3", Capture, "wait 5"));
-            string s = h.Run(C(Login, "item 1", "up", "long 0", "menu action_timinginfo"));
+            h.Run(Cmds(Login, Capture, "wait 3", Capture, "wait 5"));
+            string s = h.Run(Cmds(Login, "item 1", "up", "long 0", "menu action_timinginfo"));
             string sMain = After(s, "click btnSignIn");
             Assert.Matches(Row(0, false, true), sMain);
             Assert.Matches(Row(1, true, true), sMain);

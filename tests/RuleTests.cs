@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static TrainMobileID.Tests.HostSession;
 using static TrainMobileID.Tests.SettingsJobTests;
 
 namespace TrainMobileID.Tests

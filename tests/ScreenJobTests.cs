@@ -7,13 +7,12 @@ namespace TrainMobileID.Tests
     /// <summary>Jobs 8-13, 15 and 16 (../shared/JOBS.md): record, text, prints, image, row menu, review, swipe, options.</summary>
     public class ScreenJobTests
     {
-        static readonly string[] s_asLogin = { "type txtUsername train", "type txtPassword train", "click btnSignIn" };
         static readonly string[] s_asCapture = { "click btnCaptureOne", "click btnCapture", "click btnCapture", "wait 4" };
 
         /// <summary>Log in, make n captures (each gets the next canned result), then the commands.</summary>
         static string[] Session(int iCaptures, params string[] asMore)
         {
-            return s_asLogin.Concat(Enumerable.Repeat(s_asCapture, iCaptures).SelectMany(a => a)).Concat(asMore).ToArray();
+            return HostSession.Login.Concat(Enumerable.Repeat(s_asCapture, iCaptures).SelectMany(a => a)).Concat(asMore).ToArray();
         }
 
         /// <summary>The screen printed after the n-th typing of a command.</summary>
@@ -106,7 +105,7 @@ namespace TrainMobileID.Tests
             // Review Status off; a resubmit that cannot read its prints keeps the error for Error Messages
             File.Delete(Path.Combine(h.FilesDir, "settings.txt"));
             foreach (string f in Directory.GetFiles(h.FilesDir, "*.WSQ")) File.Delete(f);
-            s = h.Run(s_asLogin.Concat(new[] { "long 0", "menu action_resubmit", "wait 3", "long 0", "menu action_viewerrmsgs" }).ToArray());
+            s = h.Run(HostSession.Login.Concat(new[] { "long 0", "menu action_resubmit", "wait 3", "long 0", "menu action_viewerrmsgs" }).ToArray());
             Assert.DoesNotContain("action_review", At(s, "long 0"));
             Assert.Contains("row 0: Waiting to Send | Waiting to Send", At(s, "wait 3"));
             Assert.Contains("dialog: Train MobileID | Error (*): Error reading fp file for submit:", HostSession.Last(s));
@@ -119,7 +118,7 @@ namespace TrainMobileID.Tests
             Directory.CreateDirectory(h.FilesDir);
             File.WriteAllText(Path.Combine(h.FilesDir, "settings.txt"), "Review Status: ON\n");
             h.Run(Session(1, "long 0", "menu action_review", "select spinReviewStatus Arrested NO", "type txtComment looked twice", "click btnOK"));
-            string s = h.Run(s_asLogin.Concat(new[] { "long 0", "menu action_review" }).ToArray());
+            string s = h.Run(HostSession.Login.Concat(new[] { "long 0", "menu action_review" }).ToArray());
             Assert.Contains("spinReviewStatus Spinner \"Arrested NO\" of Arrested YES, Arrested NO, Unknown\n  txtComment EditText \"looked twice\"", HostSession.Last(s));
         }
 
@@ -131,7 +130,7 @@ namespace TrainMobileID.Tests
             string sSwiped = At(s, "swipe 0");
             Assert.Contains("list ListView, 1 rows\n    row 0: Hit | Hit", sSwiped.Replace(" ! ", ""));
             Assert.Contains("\"Hit 1 of 2\"", HostSession.Last(s));
-            s = h.Run(s_asLogin);
+            s = h.Run(HostSession.Login);
             Assert.Contains("list ListView, 1 rows", HostSession.Last(s));
         }
 
@@ -139,9 +138,9 @@ namespace TrainMobileID.Tests
         public void Job16_OptionsAreKeptAndTrainingItemsSayNotSupported()
         {
             using var h = new HostSession();
-            string s = h.Run(s_asLogin.Concat(new[] { "menu action_captureassociation", "menu action_responsebeep", "menu action_checkurl" }).ToArray());
+            string s = h.Run(HostSession.Login.Concat(new[] { "menu action_captureassociation", "menu action_responsebeep", "menu action_checkurl" }).ToArray());
             Assert.Contains("dialog: Train MobileID | Check URL not supported in training mode. | [OK]", HostSession.Last(s));
-            s = HostSession.Last(h.Run(s_asLogin.Concat(new[] { "menu" }).ToArray()));
+            s = HostSession.Last(h.Run(HostSession.Login.Concat(new[] { "menu" }).ToArray()));
             Assert.Contains("action_captureassociation: Capture Association [x]\n  action_responsebeep: Response Beep [ ]\n  action_responsevibrate: Response Vibrate [x]", s);
             Assert.DoesNotContain("action_changepassword", s);
             Assert.DoesNotContain("action_rfp", s);

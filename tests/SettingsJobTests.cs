@@ -2,35 +2,15 @@ using System.IO;
 using System.Linq;
 using Microsoft.Data.Sqlite;
 using Xunit;
+using static TrainMobileID.Tests.HostSession;
 
 namespace TrainMobileID.Tests
 {
     /// <summary>Jobs 14 and 17 to 20 (../shared/JOBS.md), typed into the host as a person would.</summary>
     public class SettingsJobTests
     {
-        internal static readonly string[] Login = { "type txtUsername train", "type txtPassword train", "click btnSignIn" };
-        internal static readonly string[] Capture = { "click btnCaptureOne", "click btnCapture", "click btnCapture" };
-
         /// <summary>The screens printed: [0] at start, [i] after the i-th command.</summary>
         internal static string[] Screens(string sOut) => sOut.Split("\n> ");
-
-        internal static string[] Cmds(params object[] ao) =>
-            ao.SelectMany(o => o is string s ? new[] { s } : (string[])o).ToArray();
-
-        internal static long Sql(HostSession h, string sSql)
-        {
-            using var c = new SqliteConnection("Data Source=" + Path.Combine(h.DataDir, "databases", "MobileID.db") + ";Pooling=False");
-            c.Open();
-            using var cmd = c.CreateCommand();
-            cmd.CommandText = sSql;
-            return (long)cmd.ExecuteScalar();
-        }
-
-        internal static void Settings(HostSession h, string sText)
-        {
-            Directory.CreateDirectory(h.FilesDir);
-            File.WriteAllText(Path.Combine(h.FilesDir, "settings.txt"), sText);
-        }
 
         [Fact]
         public void Job14_RetentionTenTransactionsRemovesOldestRowsFromListAndDb()
@@ -111,6 +91,17 @@ namespace TrainMobileID.Tests
             Assert.Matches("btnCaptureOne Button \"Capture\"\\s*\n", a[0]);
             Assert.Contains("TextView \"Name\"", a[0]);
             Assert.Matches("row 0:  ! Hit \\|  ! Hit \\| \\d", a[4]);
+        }
+
+        [Fact]
+        public void Job21_AutoLogoffClosesAppAfterTheIdleMinutes()
+        {
+            using var h = new HostSession();
+            Settings(h, "Auto Logoff Minutes: 1\n");
+            string s = h.Run(Cmds(Login, "wait 30", "wait 40"));
+            Assert.Contains("== MainActivity", Screens(s)[4]);
+            Assert.DoesNotContain("(the app has closed)", Screens(s)[4]);
+            Assert.Contains("(the app has closed)", Screens(s)[5]);
         }
     }
 }
