@@ -49,9 +49,9 @@ namespace Android.Content
             {
                 foreach (string sDir in Directory.GetDirectories("/sys/class/power_supply"))
                 {
-                    string sType = ReadOrNull(Path.Combine(sDir, "type"));
-                    if (sType == "Battery") sStatus ??= ReadOrNull(Path.Combine(sDir, "status"));
-                    else if (ReadOrNull(Path.Combine(sDir, "online")) == "1") sOnline = sType;
+                    string sType = MachineIdentity.ReadFile(Path.Combine(sDir, "type"));
+                    if (sType == "Battery") sStatus ??= MachineIdentity.ReadFile(Path.Combine(sDir, "status"));
+                    else if (MachineIdentity.ReadFile(Path.Combine(sDir, "online")) == "1") sOnline = sType;
                 }
             }
             catch (IOException) { }
@@ -66,8 +66,6 @@ namespace Android.Content
             oIntent.PutExtra(Android.OS.BatteryManager.ExtraPlugged, iPlugged);
             return oIntent;
         }
-
-        static string ReadOrNull(string sPath) { return System.IO.File.Exists(sPath) ? System.IO.File.ReadAllText(sPath).Trim() : null; }
     }
 
     public class ContextWrapper : Context { }
