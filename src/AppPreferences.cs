@@ -28,6 +28,7 @@ namespace TrainMobileID
         private static string KEY_RESPONSEVIBRATE = "ResponseVibrate";
         private static string KEY_SCANNERSDK = "ScannerSDK";
 	    private static string KEY_CAPTUREASSOCIATION = "CaptureAssociationData";
+        private static string KEY_MAINTENANCEPASSWORD = "MaintenancePassword";
         private static string APP_PREFS = "TrainMobileID.AppPreferences";
 
         private ISharedPreferences m_oSharedPreferences;
@@ -103,6 +104,11 @@ namespace TrainMobileID
         {
             m_oEditor.PutString(KEY_URL, value);
             m_oEditor.Commit();
+        }
+
+        public string getMaintenancePassword()
+        {
+            return m_oSharedPreferences.GetString(KEY_MAINTENANCEPASSWORD, "");
         }
 
         public Boolean getRegistrationChecked()

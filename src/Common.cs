@@ -1078,12 +1078,15 @@ Environment.NewLine +
                 // the ringer volume.
                 AudioTrack audioTrack = new AudioTrack(
                     Android.Media.Stream.Music, sampleRate,
-                    ChannelOut.Mono, Android.Media.Encoding.Pcm16bit, numSamples,
+                    ChannelOut.Mono, Android.Media.Encoding.Pcm16bit, generatedSnd.Length,
                     AudioTrackMode.Static);
 
-                audioTrack.Write(generatedSnd, 0, numSamples);
-                // Play returns at once and the tone plays in the background. Any exception while
-                // building or playing the tone is discarded, so a failed beep is silent.
+                audioTrack.Write(generatedSnd, 0, generatedSnd.Length);
+                // Play returns at once and the tone plays in the background; the track is released
+                // once its last sample has played. Any exception while building or playing the tone
+                // is discarded, so a failed beep is silent.
+                audioTrack.SetNotificationMarkerPosition(numSamples);
+                audioTrack.MarkerReached += (sender, e) => audioTrack.Release();
                 audioTrack.Play();
             }
             catch (Exception)
@@ -1178,11 +1181,12 @@ Environment.NewLine +
         /// </summary>
         public static int writeFile(String fileName, byte[] data, ref string sError)
         {
+            Java.IO.FileOutputStream stream = null;
             try
             {
                 // Uses the Java FileOutputStream directly, so the parent folder must already exist
                 // and be writable by the app; no folders are created here.
-                var stream = new Java.IO.FileOutputStream(fileName);
+                stream = new Java.IO.FileOutputStream(fileName);
                 stream.Write(data);
                 stream.Close();
                 stream.Dispose();
@@ -1194,6 +1198,12 @@ Environment.NewLine +
                 // can tell which helper failed.
                 sError = "Error (writeFile): " + ioe.Message;
                 return (1);
+            }
+            finally
+            {
+                // Still open only when the write failed.
+                if (stream != null)
+                    stream.Close();
             }
             return (0);
         }
@@ -1652,11 +1662,11 @@ Environment.NewLine +
                 v.Background.SetCallback(null);
 
             // Get rid of image
-            if (v.GetType() == typeof(ImageView))
+            if (v is ImageView)
             {
                 ((ImageView)v).SetImageBitmap(null);
             }
-            else if (v.GetType() == typeof(ViewGroup))
+            else if (v is ViewGroup)
             {
                 // Recursive
                 for (int i = 0; i < ((ViewGroup)v).ChildCount; i++)
@@ -1667,9 +1677,9 @@ Environment.NewLine +
                     // recursive one, so one collection happens per view visited.
                     unbindDrawables(((ViewGroup)v).GetChildAt(i));
                 }
-                // The exact-type test skips RemoveAllViews for an AdapterView, because that class
+                // RemoveAllViews is skipped for an AdapterView (a ListView, say), because that class
                 // manages its own children and rejects removal calls.
-                if (v.GetType() != typeof(AdapterView))  // AdapterViews crash?
+                if (!(v is AdapterView))
                     ((ViewGroup)v).RemoveAllViews();
             }
             // Call garbage collector

@@ -19,7 +19,6 @@ namespace TrainMobileID
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            base.OnCreate(savedInstanceState);
             this.ActionBar.Title = Common.getAppName(this);
             this.ActionBar.SetDisplayHomeAsUpEnabled(true);
             // Create our view from the resource

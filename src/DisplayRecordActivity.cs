@@ -191,7 +191,7 @@ namespace TrainMobileID
 
 						secs = elapsedSpan.Seconds % 60;
 						mins = elapsedSpan.Minutes % 60;
-						hours = elapsedSpan.Hours;
+						hours = (long)elapsedSpan.TotalHours;
 
                         if (hours > 0)
                         {
@@ -230,7 +230,7 @@ namespace TrainMobileID
 
 						secs = elapsedSpan.Seconds % 60;
 						mins = elapsedSpan.Minutes % 60;
-						hours = elapsedSpan.Hours;
+						hours = (long)elapsedSpan.TotalHours;
 
 						if (hours > 0)
 						{
@@ -775,7 +775,9 @@ namespace TrainMobileID
 
             protected override void OnCancelled()
             {
-				m_oActivity.m_oDisplayHitTask = null;
+				// A refresh has already put a new task in its place; that one is kept.
+				if (m_oActivity.m_oDisplayHitTask == this)
+					m_oActivity.m_oDisplayHitTask = null;
             }
         }
     }

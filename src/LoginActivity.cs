@@ -408,7 +408,7 @@ namespace TrainMobileID
                 }
                 else if (String.Equals(m_oActivity.m_sUsername, "DWPCHANGEURL", StringComparison.CurrentCultureIgnoreCase))
 			    {
-                    if (String.Equals(m_oActivity.m_sPassword, "DWPCHANGEURL", StringComparison.CurrentCultureIgnoreCase))
+                    if (!String.IsNullOrEmpty(m_oActivity.m_oAppPreferences.getMaintenancePassword()) && String.Equals(m_oActivity.m_sPassword, m_oActivity.m_oAppPreferences.getMaintenancePassword(), StringComparison.Ordinal))
                     {
                         return 0;
                     }

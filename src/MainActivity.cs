@@ -284,6 +284,7 @@ namespace TrainMobileID
 
         public void onDismiss(ListView listView, int[] reverseSortedPositions)
         {
+            lock (m_oTransactions)
             foreach (int position in reverseSortedPositions)
             {
                 m_oDataSrc.Delete(m_oTransactions[position]);
@@ -320,6 +321,14 @@ namespace TrainMobileID
             if (m_oSearchTask != null)
             {
                 m_oSearchTask.Cancel(true);
+            }
+            if (m_oTimer != null)
+            {
+                m_oTimer.Dispose();
+            }
+            if (m_oDataSrc != null)
+            {
+                m_oDataSrc.Close();
             }
         }
 
@@ -408,7 +417,7 @@ namespace TrainMobileID
 
                             long lSeconds = (long)(ts.Seconds % 60);
                             long lMinutes = (long)(ts.Minutes % 60);
-                            long lHours = (long)(ts.Hours);
+                            long lHours = (long)(ts.TotalHours);
 
                             string sTimeToResponse = "";
                             if (lHours > 0)
@@ -451,7 +460,7 @@ namespace TrainMobileID
 
                                 long lSeconds = (long)(ts.Seconds % 60);
                                 long lMinutes = (long)(ts.Minutes % 60);
-                                long lHours = (long)(ts.Hours);
+                                long lHours = (long)(ts.TotalHours);
 
                                 string sTimeToResponse = "";
                                 if (lHours > 0)
@@ -1036,6 +1045,7 @@ namespace TrainMobileID
                 return 1;
             }
 
+            lock (m_oTransactions)
             m_oTransactions.Insert(0, oTransaction);
             m_bListChanged = true;
 
@@ -1110,6 +1120,7 @@ namespace TrainMobileID
             }
 
             //hour retention
+            lock (m_oTransactions)
             if (iHourRetention > 0)
             {
                 int iTransactionIndex = 0;
@@ -1241,6 +1252,7 @@ namespace TrainMobileID
                     m_oAppPreferences.putURL(sURLSuffix);
 
                     m_oDataSrc.Truncate();
+                    lock (m_oTransactions)
                     m_oTransactions.Clear();
                     m_bListChanged = true;
                     m_oAdapter.updateData(m_oTransactions);
@@ -1945,6 +1957,10 @@ namespace TrainMobileID
                     }
 
                     Common.setText(m_oActivity, m_oActivity.m_txtStatusMessage, "Initializing local db ...");
+                    if (m_oActivity.m_oDataSrc != null)
+                    {
+                        m_oActivity.m_oDataSrc.Close();
+                    }
                     m_oActivity.m_oDataSrc = new TransactionDataSrc(m_oActivity);
                     m_oActivity.m_oDataSrc.setNumResultTypes(m_oActivity.m_iNumResultTypes);
                     iReturn = m_oActivity.m_oDataSrc.Open();
@@ -1954,6 +1970,7 @@ namespace TrainMobileID
                         return iReturn;
                     }
 
+                    lock (m_oActivity.m_oTransactions)
                     iReturn = m_oActivity.m_oDataSrc.RetrieveAll(m_oActivity.m_oTransactions);
                     if (iReturn != 0)
                     {
@@ -2321,11 +2338,13 @@ namespace TrainMobileID
 
                 try
                 {
+                    lock (m_oActivity.m_oTransactions)
                     for (int i = 0; i < m_oActivity.m_oTransactions.Count; i++)
                     {
                         oTransaction = m_oActivity.m_oTransactions[i];
 
                         iPendingBefore = oTransaction.getCountPending();
+                        iPendingAfter = iPendingBefore;
 
                         if (oTransaction.getSent() && oTransaction.getResponseComplete() == false)
                         {
@@ -2480,6 +2499,7 @@ namespace TrainMobileID
 
                 try
                 {
+                    lock (m_oActivity.m_oTransactions)
                     for (int i = 0; i < m_oActivity.m_oTransactions.Count; i++)
                     {
                         oTransaction = m_oActivity.m_oTransactions[i];

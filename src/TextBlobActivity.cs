@@ -53,9 +53,9 @@ namespace TrainMobileID {
         {
             float fSize = m_txtTextBlob.TextSize;
 
-            // TextSize reads back in pixels, so it is divided by the display density before
-            // stepping; e.g. 32 px at density 2.0 gives 16, and one step up sets 17.
-            fSize = (fSize / Resources.DisplayMetrics.Density);
+            // TextSize reads back in pixels, so it is divided by the scaled density (display density
+            // times the font scale) before stepping; e.g. 32 px at scaled density 2.0 gives 16, and one step up sets 17.
+            fSize = (fSize / Resources.DisplayMetrics.ScaledDensity);
 
             switch (item.ItemId) {
                 // Respond to the action bar's Up/Home button

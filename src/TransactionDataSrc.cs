@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.Database;
@@ -164,7 +165,7 @@ namespace TrainMobileID
                 else
                     cvData.Put("ResponseComplete", 1);
 
-                cvData.Put("DTCaptured", oTransaction.getDTCaptured().ToString());
+                cvData.Put("DTCaptured", oTransaction.getDTCaptured().ToString("o", CultureInfo.InvariantCulture));
                 cvData.Put("Moniker", oTransaction.getMoniker());
                 cvData.Put("Description", oTransaction.getDescription());
                 cvData.Put("AssociationFrontViewFileName", oTransaction.getAssociationFrontViewFileName());
@@ -179,10 +180,10 @@ namespace TrainMobileID
                 cvData.Put("Finger2FileNameBMP", oTransaction.getFinger2FileNameBMP());
                 cvData.Put("Finger2FileNameWSQ", oTransaction.getFinger2FileNameWSQ());
 
-                cvData.Put("DTSendStart", oTransaction.getDTSendStart().ToString());
-                cvData.Put("DTSendComplete", oTransaction.getDTSendComplete().ToString());
-                cvData.Put("DTResponse", oTransaction.getDTResponse().ToString());
-                cvData.Put("DTResponseComplete", oTransaction.getDTResponseComplete().ToString());
+                cvData.Put("DTSendStart", oTransaction.getDTSendStart().ToString("o", CultureInfo.InvariantCulture));
+                cvData.Put("DTSendComplete", oTransaction.getDTSendComplete().ToString("o", CultureInfo.InvariantCulture));
+                cvData.Put("DTResponse", oTransaction.getDTResponse().ToString("o", CultureInfo.InvariantCulture));
+                cvData.Put("DTResponseComplete", oTransaction.getDTResponseComplete().ToString("o", CultureInfo.InvariantCulture));
 
                 cvData.Put("ReviewStatusVal", oTransaction.getReviewStatusVal());
                 cvData.Put("ReviewComment", oTransaction.getReviewComment());
@@ -355,6 +356,16 @@ namespace TrainMobileID
             return 0;
         }
 
+        // Times are stored as round-trip text in the invariant culture, so a change of locale reads
+        // them back unchanged; rows stored before that hold the culture's own text.
+        private static DateTime parseDT(string sValue)
+        {
+            DateTime dtValue;
+            if (DateTime.TryParseExact(sValue, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out dtValue))
+                return dtValue;
+            return DateTime.Parse(sValue);
+        }
+
         static string STRVALUESEPARATOR = "!~!";
         static string[] VALUESEPARATOR = { STRVALUESEPARATOR };
         private int CursorToItem(ICursor oCursor, Transaction oTransaction)
@@ -381,7 +392,7 @@ namespace TrainMobileID
                 else
                     oTransaction.setResponseComplete(true);
 
-                oTransaction.setDTCaptured(DateTime.Parse(oCursor.GetString(oCursor.GetColumnIndex("DTCaptured"))));
+                oTransaction.setDTCaptured(parseDT(oCursor.GetString(oCursor.GetColumnIndex("DTCaptured"))));
                 oTransaction.setMoniker(oCursor.GetString(oCursor.GetColumnIndex("Moniker")));
                 oTransaction.setDescription(oCursor.GetString(oCursor.GetColumnIndex("Description")));
                 oTransaction.setAssociationFrontViewFileName(oCursor.GetString(oCursor.GetColumnIndex("AssociationFrontViewFileName")));
@@ -392,10 +403,10 @@ namespace TrainMobileID
                 oTransaction.setFinger2(oCursor.GetInt(oCursor.GetColumnIndex("Finger2")));
                 oTransaction.setFinger2FileNameBMP(oCursor.GetString(oCursor.GetColumnIndex("Finger2FileNameBMP")));
                 oTransaction.setFinger2FileNameWSQ(oCursor.GetString(oCursor.GetColumnIndex("Finger2FileNameWSQ")));
-                oTransaction.setDTSendStart(DateTime.Parse(oCursor.GetString(oCursor.GetColumnIndex("DTSendStart"))));
-                oTransaction.setDTSendComplete(DateTime.Parse(oCursor.GetString(oCursor.GetColumnIndex("DTSendComplete"))));
-                oTransaction.setDTResponse(DateTime.Parse(oCursor.GetString(oCursor.GetColumnIndex("DTResponse"))));
-                oTransaction.setDTResponseComplete(DateTime.Parse(oCursor.GetString(oCursor.GetColumnIndex("DTResponseComplete"))));
+                oTransaction.setDTSendStart(parseDT(oCursor.GetString(oCursor.GetColumnIndex("DTSendStart"))));
+                oTransaction.setDTSendComplete(parseDT(oCursor.GetString(oCursor.GetColumnIndex("DTSendComplete"))));
+                oTransaction.setDTResponse(parseDT(oCursor.GetString(oCursor.GetColumnIndex("DTResponse"))));
+                oTransaction.setDTResponseComplete(parseDT(oCursor.GetString(oCursor.GetColumnIndex("DTResponseComplete"))));
                 oTransaction.setReviewStatusVal(oCursor.GetInt(oCursor.GetColumnIndex("ReviewStatusVal")));
                 oTransaction.setReviewComment(oCursor.GetString(oCursor.GetColumnIndex("ReviewComment")));
                 if (oCursor.GetInt(oCursor.GetColumnIndex("SendReviewToServer")) == 0)

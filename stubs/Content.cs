@@ -153,6 +153,8 @@ namespace Android.Content.Res
     {
         /// <summary>Logical density of a 240 dpi phone screen.</summary>
         public float Density => 1.5f;
+        /// <summary>Density times the system font scale, which ANDROID_FONT_SCALE sets (default 1).</summary>
+        public float ScaledDensity => Density * float.Parse(Environment.GetEnvironmentVariable("ANDROID_FONT_SCALE") ?? "1", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Resource values from the app's Resources/values/*.xml and Resources/drawable/, looked up by the ids of the app's Resource class.</summary>

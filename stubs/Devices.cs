@@ -206,7 +206,16 @@ namespace Android.Media
             long lMs = iSamples * 1000L / m_iSampleRate;
             long lHz = iSamples == 0 ? 0 : (long)iCrossings * m_iSampleRate / iSamples;
             HostLog.Write("beep: " + lMs + " ms, " + lHz + " Hz");
+            if (m_iMarker > 0 && iSamples >= m_iMarker) UiThread.Post(() => MarkerReached?.Invoke(this, new MarkerReachedEventArgs()));
         }
+
+        /// <summary>The frame after which MarkerReached is raised on the UI thread.</summary>
+        private int m_iMarker;
+        public int SetNotificationMarkerPosition(int iFrames) { m_iMarker = iFrames; return 0; }
+        public event EventHandler<MarkerReachedEventArgs> MarkerReached;
+        public class MarkerReachedEventArgs : EventArgs { }
+
+        public void Release() { HostLog.Write("beep: track released"); }
     }
 }
 

@@ -14,16 +14,16 @@ namespace Android.Widget
     public class TextView : View
     {
         float m_fTextSizePx;
-        public TextView(Context oContext) : base(oContext) { m_fTextSizePx = 14 * Density; }
+        public TextView(Context oContext) : base(oContext) { m_fTextSizePx = 14 * ScaledDensity; }
 
-        float Density => Context.Resources.DisplayMetrics.Density;
+        float ScaledDensity => Context.Resources.DisplayMetrics.ScaledDensity;
         public string Text { get; set; } = "";
         public string Hint { get; set; }
         public string Error { get; private set; }
         public bool IsPassword { get; set; }
         public GravityFlags Gravity { get; set; }
         /// <summary>Set in sp, read back in pixels, as on Android.</summary>
-        public float TextSize { get => m_fTextSizePx; set => m_fTextSizePx = value * Density; }
+        public float TextSize { get => m_fTextSizePx; set => m_fTextSizePx = value * ScaledDensity; }
 
         public void SetText(string s, BufferType eType) { Text = s ?? ""; }
         public void SetError(string s, Android.Graphics.Drawables.Drawable oIcon) { Error = s; }

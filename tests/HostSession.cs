@@ -14,6 +14,8 @@ namespace TrainMobileID.Tests
         public string FilesDir => Path.Combine(DataDir, "files");
         public string Serial = "SN-TEST-1";
         public bool Camera = true;
+        /// <summary>More environment for the host, e.g. its locale or font scale.</summary>
+        public readonly System.Collections.Generic.Dictionary<string, string> Env = new System.Collections.Generic.Dictionary<string, string>();
 
         public static readonly string[] Login = { "type txtUsername train", "type txtPassword train", "click btnSignIn" };
         public static readonly string[] Capture = { "click btnCaptureOne", "click btnCapture", "click btnCapture" };
@@ -56,6 +58,7 @@ namespace TrainMobileID.Tests
             if (Serial != null) psi.Environment["SCANNER_SERIAL"] = Serial; else psi.Environment.Remove("SCANNER_SERIAL");
             psi.Environment["SCANNER_IMAGE"] = ScannerImage;
             if (Camera) psi.Environment["CAMERA_IMAGE"] = ScannerImage; else psi.Environment.Remove("CAMERA_IMAGE");
+            foreach (var kv in Env) psi.Environment[kv.Key] = kv.Value;
             using Process p = Process.Start(psi);
             p.ErrorDataReceived += (s, e) => { };
             p.BeginErrorReadLine();

@@ -50,7 +50,7 @@ namespace TrainMobileID.Tests
                 db.Open();
                 var cmd = db.CreateCommand();
                 cmd.CommandText = "UPDATE Transactions SET DTCaptured = $d WHERE PKID = 1";
-                cmd.Parameters.AddWithValue("$d", DateTime.Now.AddHours(-7).ToString());
+                cmd.Parameters.AddWithValue("$d", DateTime.Now.AddHours(-7).ToString("o"));
                 Assert.Equal(1, cmd.ExecuteNonQuery());
             }
             string s = h.Run(Login);
@@ -76,11 +76,15 @@ namespace TrainMobileID.Tests
             using var h = new HostSession();
             string s = h.Run("click btnSignIn", "type txtUsername train", "type txtPassword nope", "done txtPassword",
                 "type txtUsername bob", "type txtPassword train", "click btnSignIn",
+                "type txtUsername DWPCHANGEURL", "type txtPassword DWPCHANGEURL", "click btnSignIn",
                 "type txtUsername TRAIN", "type txtPassword Train", "done txtPassword");
             Assert.Contains("txtUsername EditText \"\" error: Username is required to login.", After(s, "click btnSignIn"));
             Assert.Contains("txtPassword EditText \"\" error: Invalid username/password for training.", After(s, "done txtPassword"));
             int iBob = s.IndexOf("> type txtUsername bob", StringComparison.Ordinal);
             Assert.Contains("txtPassword EditText \"\" error: Invalid username/password for training.", After(s.Substring(iBob), "click btnSignIn"));
+            // the maintenance name has no built-in password
+            int iMaint = s.IndexOf("> type txtUsername DWPCHANGEURL", StringComparison.Ordinal);
+            Assert.Contains("txtPassword EditText \"\" error: Invalid username/password for training.", After(s.Substring(iMaint), "click btnSignIn"));
             Assert.Contains("== MainActivity", HostSession.Last(s));
         }
 
@@ -172,12 +176,14 @@ namespace TrainMobileID.Tests
             for (int i = 0; i < 6; i++) Assert.Matches(Row(i, ab[i, 0], ab[i, 1]), sLast);
         }
 
-        /// <summary>Hit counts, results and pending flags come back from the db after a restart.</summary>
+        /// <summary>Hit counts, results, pending flags and times come back from the db after a restart, in another locale too.</summary>
         [Fact]
         public void Rule_RowsWithResultsSurviveRestart()
         {
             using var h = new HostSession();
+            h.Env["LC_ALL"] = "de_DE.UTF-8";
             h.Run(Cmds(Login, Capture, "wait 3", Capture, "wait 5"));
+            h.Env["LC_ALL"] = "en_US.UTF-8";
             string s = h.Run(Cmds(Login, "item 1", "up", "long 0", "menu action_timinginfo"));
             string sMain = After(s, "click btnSignIn");
             Assert.Matches(Row(0, false, true), sMain);

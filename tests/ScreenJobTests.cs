@@ -67,6 +67,13 @@ namespace TrainMobileID.Tests
             // 14 + 2 = 16 on the first opening; the second opens at 16 and steps down to 15
             string sPrefs = File.ReadAllText(Path.Combine(h.DataDir, "shared_prefs", "TrainMobileID.AppPreferences.json"));
             Assert.Matches("\"TextBlobSize\":\\s*15[,}]", sPrefs);
+
+            // a system font scale of 2 shows 14 sp as 42 px; one step up is still 15 sp
+            using var f = new HostSession();
+            f.Env["ANDROID_FONT_SCALE"] = "2";
+            f.Run(Session(1, "item 0", "click text:Wants/Warrants", "menu action_font_larger"));
+            sPrefs = File.ReadAllText(Path.Combine(f.DataDir, "shared_prefs", "TrainMobileID.AppPreferences.json"));
+            Assert.Matches("\"TextBlobSize\":\\s*15[,}]", sPrefs);
         }
 
         [Fact]
