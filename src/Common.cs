@@ -66,7 +66,7 @@ namespace TrainMobileID
         {
             // Selector 2 is the local case whose status field reports no wants, followed by three
             // notice texts.
-            if (iTrainingHitToReturn == 2)
+            if (iTrainingHitToReturn == Constants.m_iTrainingResponseHitWithImage)
             {
                 // Labels are fetched with 0 so that the 14 local labels line up with the 14 values
                 // built below. Changing the length of one array without the other breaks the index
@@ -105,7 +105,7 @@ namespace TrainMobileID
 " *** SEX OFFENDER RECORD NOT ON FILE ***             " + Environment.NewLine +
 "******************************** END OF RECORD ********************************";
             }
-            else if (iTrainingHitToReturn == 3)
+            else if (iTrainingHitToReturn == Constants.m_iTrainingResponseHit)
             {
                 // Same local layout and labels as selector 2. Here index 8 reports wants and index
                 // 11 carries a long wants and registry report instead of a no-wants notice.
@@ -182,7 +182,7 @@ Environment.NewLine +
 " *** SEX OFFENDER RECORD NOT ON FILE ***             " + Environment.NewLine +
 "******************************** END OF RECORD ********************************";
             }
-            else if (iTrainingHitToReturn == 1)  // RISC
+            else if (iTrainingHitToReturn == Constants.m_iTrainingResponseNoHitRISCHit)  // RISC
             {
                 // Labels are fetched with 1 so that the 8 rap-sheet labels pair with the 8 values
                 // below. Index 0 shows as the result and index 6 as the report.
@@ -465,7 +465,7 @@ Environment.NewLine +
                 // gets this bracketed text as is.
                 sDataVals[7] = "[[OFF=TESTING][ORI=GA0123456]]";
             }
-            else if (iTrainingHitToReturn == 0)  // LID
+            else if (iTrainingHitToReturn == Constants.m_iTrainingResponseHitRISCHit)  // LID
             {
                 // With selector 0, iHitId picks the kind of response. Exactly 1 returns the local
                 // wants record; every other value, including 0 and negative ids, falls to the
@@ -886,7 +886,7 @@ Environment.NewLine +
         /// </summary>
         public static void logMsg(string sMsg)
         {
-            Log.Debug("pelleto.trainmobileid", sMsg);
+            Log.Debug(Constants.LOG, sMsg);
         }
 
         /// <summary>

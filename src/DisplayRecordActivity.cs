@@ -670,27 +670,27 @@ namespace TrainMobileID
 
                         if (bPending[0] == false)
 						{
-							if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == 4)
+							if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == Constants.m_iTrainingResponseNoHit)
 							{
 								iNumHits[0]= 0;
 								iNumHits[1]= 0;
 							}
-							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == 3)
+							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHit)
 							{
 								iNumHits[0] = 1;
 								iNumHits[1] = 0;
 							}
-							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == 2)
+							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHitWithImage)
 							{
 								iNumHits[0] = 1;
                                 iNumHits[1] = 0;
 							}
-							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == 1)
+							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == Constants.m_iTrainingResponseNoHitRISCHit)
 							{
 								iNumHits[0] = 0;
 								iNumHits[1] = 1;
 							}
-							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == 0)
+							else if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHitRISCHit)
 							{
 								iNumHits[0] = 1;
 								iNumHits[1] = 1;
@@ -732,9 +732,9 @@ namespace TrainMobileID
 
 						if (m_oActivity.m_bImageDone == false)
 						{
-							if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == 2)
+							if (int.Parse(m_oActivity.m_oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHitWithImage)
 							{
-								iStatus = Common.readAsset(m_oActivity, "TrainHit.jpg", ref m_oActivity.m_oImage, ref m_oActivity.m_sLastError);
+								iStatus = Common.readAsset(m_oActivity, Constants.m_sTrainingHitImageFileName, ref m_oActivity.m_oImage, ref m_oActivity.m_sLastError);
 								if (iStatus != 0)
 								{
 									return (iStatus);

@@ -157,7 +157,7 @@ namespace TrainMobileID
                     csIntent.PutExtra("AllowedFingers", "RI,LI");
                     csIntent.PutExtra("FPFileNameWSQ", m_sFP1FileNameWSQ);
                     csIntent.PutExtra("FPFileNameBMP", m_sFP1FileNameBMP);
-                    csIntent.PutExtra("Finger", 2.ToString());
+                    csIntent.PutExtra("Finger", ((int)Common.Finger.Index_right).ToString());
                     StartActivity(csIntent);
 					return true;
 			}

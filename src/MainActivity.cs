@@ -2420,27 +2420,27 @@ namespace TrainMobileID
                     bSuccessTypes[1] = true;
                     if(bPendingTypes[0] == false)
                     {
-                        if(int.Parse(oTransaction.getSearchKey()) == 4)
+                        if(int.Parse(oTransaction.getSearchKey()) == Constants.m_iTrainingResponseNoHit)
                         {
                             iHitCounts[0] = 0;
                             iHitCounts[1] = 0;
                         }
-                        else if(int.Parse(oTransaction.getSearchKey()) == 3)
+                        else if(int.Parse(oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHit)
                         {
                             iHitCounts[0] = 1;
                             iHitCounts[1] = 0;
                         }
-                        else if(int.Parse(oTransaction.getSearchKey()) == 2)
+                        else if(int.Parse(oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHitWithImage)
                         {
                             iHitCounts[0] = 1;
                             iHitCounts[1] = 0;
                         }
-                        else if(int.Parse(oTransaction.getSearchKey()) == 1)
+                        else if(int.Parse(oTransaction.getSearchKey()) == Constants.m_iTrainingResponseNoHitRISCHit)
                         {
                             iHitCounts[0] = 0;
                             iHitCounts[1] = 1;
                         }
-                        else if(int.Parse(oTransaction.getSearchKey()) == 0)
+                        else if(int.Parse(oTransaction.getSearchKey()) == Constants.m_iTrainingResponseHitRISCHit)
                         {
                             iHitCounts[0] = 1;
                             iHitCounts[1] = 1;
@@ -2595,7 +2595,7 @@ namespace TrainMobileID
                     
                     sTransmissionIdSNumeric = m_oActivity.m_iTrainingHitToReturn.ToString();
                     m_oActivity.m_iTrainingHitToReturn++;
-                    if( m_oActivity.m_iTrainingHitToReturn > 4)
+                    if( m_oActivity.m_iTrainingHitToReturn > Constants.m_iTrainingResponseMAX)
                     {
                         m_oActivity.m_iTrainingHitToReturn = 0;
                     }
