@@ -1173,7 +1173,7 @@ namespace TrainMobileID
             bool bIsInCaptureAssociationPhotoMode;
             string sURLSuffix = "";
             bool bCaptured;
-            int iFinger2;
+            int iFingerOriginal;
             string sFinger;
             int iReturn = 0;
             string sFileNameNew;
@@ -1274,14 +1274,14 @@ namespace TrainMobileID
                     
                     bCaptured = bool.Parse(data.GetStringExtra("Captured"));
 
-                    iFinger2 = m_iFinger1;  // remember the original finger in case of cancel
+                    iFingerOriginal = m_iFinger1;  // remember the original finger in case of cancel
                     m_iFinger1 = int.Parse(data.GetStringExtra("Finger"));
                     if (bCaptured == false)
                     {
                         m_oTransactionNew.Dispose();
                         m_oTransactionNew = null;
                         // this finger was not captured so restore the original value in case of cancel
-                        m_iFinger1 = iFinger2;
+                        m_iFinger1 = iFingerOriginal;
                         break;
                     }
 
@@ -1292,7 +1292,7 @@ namespace TrainMobileID
                         m_oTransactionNew.Dispose();
                         m_oTransactionNew = null;
                         // this finger was not captured so restore the original value in case of cancel
-                        m_iFinger1 = iFinger2;
+                        m_iFinger1 = iFingerOriginal;
                         break;
                     }
                     
@@ -1308,14 +1308,14 @@ namespace TrainMobileID
                     
                     bCaptured = bool.Parse(data.GetStringExtra("Captured"));
 
-                    iFinger2 = m_iFinger2;  // remember the original finger in case of cancel
+                    iFingerOriginal = m_iFinger2;  // remember the original finger in case of cancel
                     m_iFinger2 = int.Parse(data.GetStringExtra("Finger"));
                     if (bCaptured == false)
                     {
                         m_oTransactionNew.Dispose();
                         m_oTransactionNew = null;
                         // this finger was not captured so restore the original value in case of cancel
-                        m_iFinger2 = iFinger2;
+                        m_iFinger2 = iFingerOriginal;
                         break;
                     }
 
@@ -1325,7 +1325,7 @@ namespace TrainMobileID
                         m_oTransactionNew.Dispose();
                         m_oTransactionNew = null;
                         // this finger was not captured so restore the original value in case of cancel
-                        m_iFinger2 = iFinger2;
+                        m_iFinger2 = iFingerOriginal;
                         Common.makeAlert(this, Common.getAppName(this), "You may not capture the same finger twice.");
                         break;
                     }
@@ -1394,14 +1394,14 @@ namespace TrainMobileID
 
                     bCaptured = bool.Parse(data.GetStringExtra("Captured"));
 
-                    iFinger2 = m_iFinger1;  // remember the original finger in case of cancel
+                    iFingerOriginal = m_iFinger1;  // remember the original finger in case of cancel
                     m_iFinger1 = int.Parse(data.GetStringExtra("Finger"));
                     if (bCaptured == false)
                     {
                         m_oTransactionNew.Dispose();
                         m_oTransactionNew = null;
                         // this finger was not captured so restore the original value in case of cancel
-                        m_iFinger1 = iFinger2;
+                        m_iFinger1 = iFingerOriginal;
                         break;
                     }
 
@@ -1629,25 +1629,25 @@ namespace TrainMobileID
                             byte[] baTarget = null;
 
                             // remove any leftover capture files
-                            Java.IO.File foo2 = new Java.IO.File(m_sFP1FileNameBMP);
-                            if (foo2.Exists())
+                            Java.IO.File oFile = new Java.IO.File(m_sFP1FileNameBMP);
+                            if (oFile.Exists())
                             {
-                                foo2.Delete();
+                                oFile.Delete();
                             }
-                            foo2 = new Java.IO.File(m_sFP1FileNameWSQ);
-                            if (foo2.Exists())
+                            oFile = new Java.IO.File(m_sFP1FileNameWSQ);
+                            if (oFile.Exists())
                             {
-                                foo2.Delete();
+                                oFile.Delete();
                             }
-                            foo2 = new Java.IO.File(m_sFP2FileNameBMP);
-                            if (foo2.Exists())
+                            oFile = new Java.IO.File(m_sFP2FileNameBMP);
+                            if (oFile.Exists())
                             {
-                                foo2.Delete();
+                                oFile.Delete();
                             }
-                            foo2 = new Java.IO.File(m_sFP2FileNameWSQ);
-                            if (foo2.Exists())
+                            oFile = new Java.IO.File(m_sFP2FileNameWSQ);
+                            if (oFile.Exists())
                             {
-                                foo2.Delete();
+                                oFile.Delete();
                             }
 
                             try
@@ -1660,11 +1660,11 @@ namespace TrainMobileID
                                 }
                                 Common.writeFile(m_sFP1FileNameBMP, baTarget, ref m_sLastError);
                                 BitmapFactory.Options bfactory = new BitmapFactory.Options();
-                                Bitmap foo = BitmapFactory.DecodeByteArray(baTarget, 0, baTarget.Length, bfactory);
-                                baSource = WsqUtilities.Compress(foo, 2.0f);
+                                Bitmap oBitmap = BitmapFactory.DecodeByteArray(baTarget, 0, baTarget.Length, bfactory);
+                                baSource = WsqUtilities.Compress(oBitmap, 2.0f);
                                 Common.writeFile(m_sFP1FileNameWSQ, baSource, ref m_sLastError);
-                                foo.Dispose();
-                                foo = null;
+                                oBitmap.Dispose();
+                                oBitmap = null;
                                 baSource = null;
 
                                 iReturn = Common.readAsset(this, "finger7.bmp", ref baTarget, ref m_sLastError);
@@ -1675,11 +1675,11 @@ namespace TrainMobileID
                                 }
                                 Common.writeFile(m_sFP2FileNameBMP, baTarget, ref m_sLastError);
                                 bfactory = new BitmapFactory.Options();
-                                foo = BitmapFactory.DecodeByteArray(baTarget, 0, baTarget.Length, bfactory);
-                                baSource = WsqUtilities.Compress(foo, 2.0f);
+                                oBitmap = BitmapFactory.DecodeByteArray(baTarget, 0, baTarget.Length, bfactory);
+                                baSource = WsqUtilities.Compress(oBitmap, 2.0f);
                                 Common.writeFile(m_sFP2FileNameWSQ, baSource, ref m_sLastError);
-                                foo.Dispose();
-                                foo = null;
+                                oBitmap.Dispose();
+                                oBitmap = null;
                                 baSource = null;
                                 
                             }
@@ -1764,10 +1764,10 @@ namespace TrainMobileID
 
                     String sFileName = new Java.IO.File(m_oFilesDir, m_oTransactionNew.getKey() + ".jpg").AbsolutePath;
 
-                    Bitmap bitmap2 = (Bitmap)data.Extras.Get("data");
+                    Bitmap bitmap = (Bitmap)data.Extras.Get("data");
 
                     System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                    bitmap2.Compress(Bitmap.CompressFormat.Png, 100, ms);
+                    bitmap.Compress(Bitmap.CompressFormat.Png, 100, ms);
                     byte[] aData = ms.ToArray();
 
                     iReturn = Common.writeFile(sFileName, aData, ref m_sLastError);
@@ -2064,20 +2064,19 @@ namespace TrainMobileID
                         }
                         else if (sLabel.Equals("Fingers", StringComparison.InvariantCultureIgnoreCase))
                         {
-                            string foo = sValue;
-                            var foo2 = foo.Split(',');
-                            var foo3 = "";
+                            string[] saFingers = sValue.Split(',');
+                            string sFinger = "";
                             m_oActivity.m_oAppPreferences.putFingers(sValue);
-                            for(int i = 0; i < foo2.Length; i++)
+                            for(int i = 0; i < saFingers.Length; i++)
                             {
-                                foo3 = foo2[i].ToString().Trim();
+                                sFinger = saFingers[i].Trim();
                                 if(i == 0)
                                 {
-                                    m_oActivity.m_iFinger1 = Common.getFingerNumberByLabelTwoCharacter(foo3);
+                                    m_oActivity.m_iFinger1 = Common.getFingerNumberByLabelTwoCharacter(sFinger);
                                 }
                                 else
                                 {
-                                    m_oActivity.m_iFinger2 = Common.getFingerNumberByLabelTwoCharacter(foo3);
+                                    m_oActivity.m_iFinger2 = Common.getFingerNumberByLabelTwoCharacter(sFinger);
                                 }
                             }
                         }

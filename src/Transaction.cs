@@ -362,12 +362,12 @@ namespace TrainMobileID {
         /// </summary>
         public bool areAnyNotPending()
         {
-            bool bAnyPending = false;
+            bool bAnyNotPending = false;
             for (int i = 0; i < m_iNumResultTypes; i++)
             {
-                bAnyPending = bAnyPending || !m_bPending[i];
+                bAnyNotPending = bAnyNotPending || !m_bPending[i];
             }
-            return bAnyPending;
+            return bAnyNotPending;
         }
 
         /// <summary>
