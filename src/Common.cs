@@ -1062,9 +1062,8 @@ Environment.NewLine +
                 // then 0x80.
                 foreach (double dVal in sample)
                 {
-                    double dVal2 = (double)dVal;
                     // scale to maximum amplitude
-                    short val = (short)(dVal2 * 32767);
+                    short val = (short)(dVal * 32767);
                     // in 16 bit wav PCM, first byte is the low order byte
                     generatedSnd[idx++] = (byte)(val & 0x00ff);
                     // Masking with 0xff00 before shifting takes the high byte of the

@@ -349,13 +349,13 @@ namespace TrainMobileID
 
             Common.setVisible(this, m_oLoginStatusView, true);
             m_oLoginStatusView.Animate ()
-				.SetDuration ((long)shortAnimTime)
+				.SetDuration (shortAnimTime)
 				.Alpha (bShow ? 1 : 0)
 				.SetListener (this);
 
             Common.setVisible(this, m_oLoginFormView, true);
             m_oLoginFormView.Animate ()
-				.SetDuration ((long)shortAnimTime)
+				.SetDuration (shortAnimTime)
 				.Alpha (bShow ? 0 : 1)
 				.SetListener (this);
 		}

@@ -43,8 +43,8 @@ namespace TrainMobileID
         private string m_sFP2FileNameBMP = "";
         private string m_sFP1FileNameWSQ = "";
         private string m_sFP2FileNameWSQ = "";
-        private int m_iFinger1 = 2;
-        private int m_iFinger2 = 7;
+        private int m_iFinger1 = (int)Common.Finger.Index_right;
+        private int m_iFinger2 = (int)Common.Finger.Index_left;
 
         // SERVER SETTINGS
         private string m_sSkipLoginUsername = "";
@@ -415,9 +415,9 @@ namespace TrainMobileID
                             DateTime dt = oTransaction.getDTResponse();
                             TimeSpan ts = dt.Subtract(oTransaction.getDTSendStart());
 
-                            long lSeconds = (long)(ts.Seconds % 60);
-                            long lMinutes = (long)(ts.Minutes % 60);
-                            long lHours = (long)(ts.TotalHours);
+                            long lSeconds = ts.Seconds % 60;
+                            long lMinutes = ts.Minutes % 60;
+                            long lHours = (long)ts.TotalHours;
 
                             string sTimeToResponse = "";
                             if (lHours > 0)
@@ -458,9 +458,9 @@ namespace TrainMobileID
                                 sTimeMessage = sTimeMessage + "\r\n\r\nLast Response: " + oTransaction.getDTResponseComplete().ToString("M/d HH:mm");
                                 TimeSpan ts = oTransaction.getDTResponseComplete().Subtract(oTransaction.getDTSendStart());
 
-                                long lSeconds = (long)(ts.Seconds % 60);
-                                long lMinutes = (long)(ts.Minutes % 60);
-                                long lHours = (long)(ts.TotalHours);
+                                long lSeconds = ts.Seconds % 60;
+                                long lMinutes = ts.Minutes % 60;
+                                long lHours = (long)ts.TotalHours;
 
                                 string sTimeToResponse = "";
                                 if (lHours > 0)
@@ -556,7 +556,6 @@ namespace TrainMobileID
             Intent intent;
 
             m_dLastActivity = DateTime.Now;
-            var menuId = item.ItemId;
             switch (item.ItemId)
             {
                 case Resource.Id.action_deviceinfo:
@@ -2329,7 +2328,6 @@ namespace TrainMobileID
             private int PollForResults()
             {
                 Transaction oTransaction = null;
-                Transaction oTransactionTest = null;
 
                 int iPendingBefore = 0;
                 int iPendingAfter = 0;
@@ -2365,8 +2363,7 @@ namespace TrainMobileID
                                 oTransaction.setError(true);
                             }
 
-                            oTransactionTest = m_oActivity.m_oTransactions[i];
-                            if (oTransactionTest.getSent() && iPendingBefore != iPendingAfter)
+                            if (oTransaction.getSent() && iPendingBefore != iPendingAfter)
                             {
                                 oTransaction.setNewHit(true);
 
